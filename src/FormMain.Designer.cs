@@ -291,6 +291,7 @@ namespace GW3_Program_Loader
             this.Name = "FormMain";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "ALTEVIO GW-3 Program Loader";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormMain_FormClosing);
             this.Load += new System.EventHandler(this.FormMain_Load);
             this.gbxSFile.ResumeLayout(false);
             this.tableLayoutPanel3.ResumeLayout(false);

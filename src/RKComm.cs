@@ -271,6 +271,7 @@ namespace GW3_Program_Loader
 			{
 				handler(this, new SerialEventArgs(e.RxBuff));
 			}
+			BaseAppLog.Write("{0} RECV({1})< {2}\n", DateTime.Now.ToString("HH:mm:ss.fff"), e.RxBuff.Length, ConvertRecvText(e.RxBuff, e.RxBuff.Length));
 		}
 
 		/// <summary>

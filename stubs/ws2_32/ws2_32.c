@@ -34,6 +34,8 @@
 #define ACK 0x06
 #define NAK 0x15
 #define FRAME_LEN 133
+/* A reply comes back after the IrDA link's turnaround time, at most 10 ms, as from a real board. */
+#define TURNAROUND_MS 10
 
 static const unsigned char device_id[4] = { 0x52, 0x4B, 0x00, 0x01 };
 static const char device_name[] = "TARGET";
@@ -107,7 +109,7 @@ static void reply_message(const char *command, const char *body)
 	size_t len = (size_t)sprintf((char *)message, "%c%s%s%c", STX, command, body, ETX);
 	message_sum(message, len, (char *)message + len);
 	message[len + 2] = EOT;
-	queue_reply(message, len + 3, 0);
+	queue_reply(message, len + 3, TURNAROUND_MS);
 }
 
 static void write_image(void)
@@ -169,7 +171,7 @@ static size_t take_message(void)
 			total += input[i];
 		if (total != 0)
 		{
-			queue_reply(&nak, 1, 0);
+			queue_reply(&nak, 1, TURNAROUND_MS);
 			return len;
 		}
 		if (t == 0)
@@ -187,7 +189,7 @@ static size_t take_message(void)
 		{
 			write_image();
 		}
-		queue_reply("A", 1, 0);
+		queue_reply("A", 1, TURNAROUND_MS);
 		return len;
 	}
 	return 1;	/* not a message: drop the byte */

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using GW3_Program_Loader;
+using Microsoft.Win32;
 using Xunit;
 
 // The jobs through FormMain, on the stand-ins of stubs/: WMI lists IrDA, and libws2_32.so plays
@@ -100,6 +101,28 @@ public class FormMainTests : IDisposable
 		Assert.StartsWith("VID_", Ini["COMM", "SEARCH_VID"]);
 		Assert.Equal("", Ini.GetValue("FILE", "AUTO_FILE", "NA"));
 		Assert.Equal("", Ini.GetValue("FILE", "ROM_FILE", "NA"));
+	}
+
+	// Mono keeps a registry of its own: a USB serial device of the SEARCH_VID id, with its COM name.
+	[Fact]
+	public void StartListsUsbSerialPortsAfterIrDA()
+	{
+		string Key = @"SYSTEM\CurrentControlSet\Enum\USB\VID_0483&PID_5740\" + Path.GetFileName(m_Folder).Replace(".", "");
+		using (RegistryKey Parameters = Registry.LocalMachine.CreateSubKey(Key + @"\Device Parameters"))
+		{
+			Parameters.SetValue("PortName", "COM9");
+		}
+		try
+		{
+			FormMain Form = OpenOnLine();
+			Assert.Equal(new object[] { "IrDA", "COM9" }, Find<ComboBox>(Form, "cbxPort").Items.Cast<object>());
+			Form.Close();
+			Assert.Equal("COM9", new IniFile(Path.Combine(m_Folder, "GW3_Program_Loader.ini"))["COMM", "PORT"]);
+		}
+		finally
+		{
+			Registry.LocalMachine.DeleteSubKeyTree(Key);
+		}
 	}
 
 	[Fact]

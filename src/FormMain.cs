@@ -114,10 +114,6 @@ namespace GW3_Program_Loader
             foreach (string sp in strPortArray)
             {
                 cbxPort.Items.Add(sp);
-
-                // Each USB port found overwrites the saved port, so the last one listed is what
-                // gets stored.
-                m_INI["COMM","PORT"] = sp;
             }
 
             //--- select a port
@@ -132,9 +128,12 @@ namespace GW3_Program_Loader
                 return;
             }
 
-            // This replaces the stored port chosen just above, so the session always opens on the
-            // first listed port, which is IrDA when one was found.
-            cbxPort.SelectedIndex = 0;
+            // The first listed port, IrDA when one was found, stands in for a stored port that is
+            // not listed.
+            if ( cbxPort.SelectedIndex < 0 )
+            {
+                cbxPort.SelectedIndex = 0;
+            }
 
             strPort = cbxPort.Text;
 
@@ -657,7 +656,6 @@ namespace GW3_Program_Loader
 				else if( m_State == ProcState.enumTransePreparing )
 				{
 					m_State = ProcState.enumTranseReady;
-                    EnableGo( true );
 				}
                 m_RcvBuffer.Clear();
                 return;

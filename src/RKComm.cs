@@ -206,7 +206,8 @@ namespace GW3_Program_Loader
 					int BytesToRead = m_Scomm.BytesToRead;
 					byte[] Data = new byte[BytesToRead];
 					// 한번에 읽어 들인다.
-					m_Scomm.Read(Data, 0, BytesToRead);
+					BytesToRead = m_Scomm.Read(Data, 0, BytesToRead);
+					Array.Resize(ref Data, BytesToRead);
 					// Copying the delegate first avoids a null call if the last subscriber leaves
 					// between check and call.
 					EventHandler<SerialEventArgs> handler = OnComm;

@@ -117,7 +117,7 @@ public class FormMainTests : IDisposable
 			FormMain Form = OpenOnLine();
 			Assert.Equal(new object[] { "IrDA", "COM9" }, Find<ComboBox>(Form, "cbxPort").Items.Cast<object>());
 			Form.Close();
-			Assert.Equal("COM9", new IniFile(Path.Combine(m_Folder, "GW3_Program_Loader.ini"))["COMM", "PORT"]);
+			Assert.Equal("IrDA", new IniFile(Path.Combine(m_Folder, "GW3_Program_Loader.ini"))["COMM", "PORT"]);
 		}
 		finally
 		{
@@ -133,7 +133,13 @@ public class FormMainTests : IDisposable
 		FormMain Form = OpenOnLine();
 		Find<TextBox>(Form, "tbxSFile").Text = SFile;
 
+		// The board's "R" comes while GO waits in the preparing stage: GO stays off till the end.
+		Button GO = Find<Button>(Form, "btnGO");
+		bool Clicking = true, EnabledInTransfer = false;
+		GO.EnabledChanged += delegate { EnabledInTransfer |= Clicking && GO.Enabled; };
 		Assert.Equal("Transfer Completed", ClickGo(Form));
+		Clicking = false;
+		Assert.False(EnabledInTransfer);
 
 		// Two DATA frames from 0x10: 01 02 03 04 at 0x10, 11 12 at 0x20, 21 22 23 at 0x100.
 		byte[] Expected = Enumerable.Repeat((byte)0xFF, 256).ToArray();

@@ -13,7 +13,7 @@ namespace GW3_Program_Loader
     {
         /// <summary>
         /// Synchronized because Comm_OnComm fills it while the wait loops in btnGO_Click and
-        /// WaiRespons drain it.
+        /// WaitResponse drain it.
         /// </summary>
         private Queue m_RcvBuffer = Queue.Synchronized(new Queue());
 
@@ -408,7 +408,7 @@ namespace GW3_Program_Loader
 
 				m_Comm.Send( CmdSET );
 
-				WaiRespons( ref recvctr );
+				WaitResponse( ref recvctr );
 
 				pbarTranse.Maximum	= (int)Sfile.GetDataLength();
 				pbarTranse.Value	= 0;
@@ -432,11 +432,11 @@ namespace GW3_Program_Loader
 
 					m_Comm.Send( CmdDATA );
 
-					WaiRespons( ref recvctr );
+					WaitResponse( ref recvctr );
 				}
 
 				m_Comm.Send( CmdEND );
-				WaiRespons( ref recvctr );
+				WaitResponse( ref recvctr );
                 
                 BaseAppLog.Write( "{0} OK \n", DateTime.Now.ToString(@"HH:mm:ss.fff") );
                 MessageBox.Show( "Transfer Completed", "Success", MessageBoxButtons.OK, MessageBoxIcon.Information );
@@ -474,7 +474,7 @@ namespace GW3_Program_Loader
 		/// batch satisfies one frame, however many 'A's it holds. RecvCtr is a ushort, so it wraps
 		/// from 65535 to 0.
 		/// </summary>
-		private void WaiRespons( ref ushort RecvCtr )
+		private void WaitResponse( ref ushort RecvCtr )
 		{
 			DateTime TimeOutTime = DateTime.Now;
 			TimeOutTime = TimeOutTime.AddSeconds( 60 );

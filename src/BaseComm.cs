@@ -46,7 +46,6 @@ namespace GW3_Program_Loader
 			StringBuilder text = new StringBuilder("");
 			for (int i = 0; i < RxSize; i++)
 			{
-				byte data = RxDatas[i];
 				text.Append("[" + BitConverter.ToString(RxDatas, i, 1) + "]");
 			}
 			return text.ToString();

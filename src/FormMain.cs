@@ -59,7 +59,7 @@ namespace GW3_Program_Loader
             // whose stored value is literally "NA" is overwritten too.
             if ( m_INI.GetValue("COMM", "PORT", "NA") == "NA" )
             {
-                m_INI["COMM","PORT"] = Properties.Settings.Default.COMM_PORT;;
+                m_INI["COMM","PORT"] = Properties.Settings.Default.COMM_PORT;
             }
             if ( m_INI.GetValue("COMM", "IRDA_CYCLE_TIME", "NA") == "NA" )
             {
@@ -336,7 +336,7 @@ namespace GW3_Program_Loader
 
                 // END frame: the tag "END " and 128 bytes of 0xFF with its checksum. It is built
                 // once, before the file is opened.
-                byte[] CmdEND	= new byte[ DataFrameLen + 5];;
+                byte[] CmdEND	= new byte[ DataFrameLen + 5];
                 CmdEND[ 0]		= (byte)'E';
                 CmdEND[ 1]		= (byte)'N';
                 CmdEND[ 2]		= (byte)'D';
@@ -363,9 +363,8 @@ namespace GW3_Program_Loader
                             while( m_RcvBuffer.Count > 0 )
                             {
                                 byte ch = (byte)m_RcvBuffer.Dequeue();
-                                char c = (char)ch;
 
-                                if( c != 'P' )
+                                if( ch != 'P' )
                                 {
                                     throw new RKException( "Invalid data received" );
                                 }
@@ -486,8 +485,7 @@ namespace GW3_Program_Loader
 					while( m_RcvBuffer.Count > 0 )
 					{
 						byte ch = (byte)m_RcvBuffer.Dequeue();
-						char c = (char)ch;
-						if( c != 'A' )
+						if( ch != 'A' )
 						{
 							throw new RKException( "無効なデータを受信しました。" );
 						}
@@ -532,9 +530,7 @@ namespace GW3_Program_Loader
 		{
 			int sumData = 0;
 			
-			char[] valdata	= calStr.ToCharArray();
-			
-			foreach ( char kDat in valdata )
+			foreach ( char kDat in calStr )
 			{
 				sumData += kDat;
 			}
@@ -644,7 +640,7 @@ namespace GW3_Program_Loader
                 return;
             }
             
-			if( e.ReceiveArray[0] == (byte)'R' )
+			if( e.ReceiveArray[0] == 'R' )
 			{
 				if( m_State == ProcState.enumWait    ||
                     m_State == ProcState.enumConnect ||
@@ -662,7 +658,7 @@ namespace GW3_Program_Loader
             }
 
             // 'N' counts as ready only right after the RC,R query has been sent.
-            if ( m_State == ProcState.enumNop && e.ReceiveArray[0] == (byte)'N' )
+            if ( m_State == ProcState.enumNop && e.ReceiveArray[0] == 'N' )
             {
                 m_State = ProcState.enumTranseReady;
                 EnableGo( true );

@@ -422,7 +422,7 @@ namespace GW3_Program_Loader
 					
                     // The label shows the address of the frame about to be sent, and the progress
                     // bar advances by one frame before sending.
-                    PrgFrameTopAdd += 128;
+                    PrgFrameTopAdd += DataFrameLen;
 					pbarTranse.PerformStep();
 
 					byte[] bdat		= Sfile.Read( DataFrameLen );
@@ -608,7 +608,7 @@ namespace GW3_Program_Loader
 
             // Only the first byte of each received chunk is inspected. STX replies and 'R' clear
             // the queue so they are never counted as 'P' or 'A' acknowledgements.
-            if ( e.ReceiveArray[0] == 0x02 )    // STX
+            if ( e.ReceiveArray[0] == BaseComm.bSTX )
             {
                 String cmdstr = Encoding.ASCII.GetString( e.ReceiveArray, 1, e.ReceiveArray.Length - 1 );
                 
@@ -622,7 +622,7 @@ namespace GW3_Program_Loader
                 {
                     // Index 10 is the first byte after STX plus the nine characters "0001WU,W,".
                     // 0x06 there is taken as ACK, and anything else fails the handshake.
-                    if ( e.ReceiveArray[10] == 0x06 ) // ACK
+                    if ( e.ReceiveArray[10] == BaseComm.bACK )
                     {
                         m_State = ProcState.enumTransePreparing;
                     }

@@ -290,17 +290,17 @@ namespace GW3_Program_Loader
 				{
 					// The dependent path is upper-cased, so VIDPID must be passed in upper case to
 					// match.
-					string s = usb.GetPropertyValue("Dependent").ToString().ToUpper(); // ALL VID_XXXX&PID_XXXX 장치 목록. ?
-					int l_index = s.IndexOf(VIDPID);
-					if (l_index != -1)
+					string Dependent = usb.GetPropertyValue("Dependent").ToString().ToUpper(); // ALL VID_XXXX&PID_XXXX 장치 목록. ?
+					int Index = Dependent.IndexOf(VIDPID);
+					if (Index != -1)
 					{
 						// Skips the VID/PID text plus one separator character to reach the
 						// instance ID.
-						string s2 = s.Substring(l_index + VIDPID.Length + 1);    //  vid=vid&pid=pid 총 길이는 12 + 1("\")
+						string InstanceId = Dependent.Substring(Index + VIDPID.Length + 1);    //  vid=vid&pid=pid 총 길이는 12 + 1("\")
 						// Drops the trailing quote character of the WMI path.
-						s2 = s2.Substring(0, s2.Length - 1);  // "ARM USB Driver\" => "ARM USB Driver"
+						InstanceId = InstanceId.Substring(0, InstanceId.Length - 1);  // "ARM USB Driver\" => "ARM USB Driver"
 
-						String SubKey = String.Format(@"SYSTEM\CurrentControlSet\Enum\USB\{0}\{1}\Device Parameters", VIDPID, s2);
+						String SubKey = String.Format(@"SYSTEM\CurrentControlSet\Enum\USB\{0}\{1}\Device Parameters", VIDPID, InstanceId);
 						RegistryKey key = Registry.LocalMachine.OpenSubKey(SubKey);  // Registry에 Device Parameter Key검색하기.
 						if (key != null)
 						{
@@ -326,7 +326,7 @@ namespace GW3_Program_Loader
 		{
 			string PortName = "";
 			ManagementObjectSearcher search = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_InfraredDevice");
-			foreach (ManagementObject usb in search.Get())
+			foreach (ManagementObject infrared in search.Get())
 			{
 				PortName = "IrDA";
 				break;

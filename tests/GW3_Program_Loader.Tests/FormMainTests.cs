@@ -8,8 +8,8 @@ using GW3_Program_Loader;
 using Microsoft.Win32;
 using Xunit;
 
-// The jobs through FormMain, on the stand-ins of stubs/: WMI lists IrDA, and libws2_32.so plays
-// the adapter with the target board in range. Each test runs in a folder of its own.
+// The program run through FormMain, on the stand-ins of stubs/: WMI lists IrDA, and libws2_32.so
+// plays the adapter with the target board in range. Each test runs in a folder of its own.
 public class FormMainTests : IDisposable
 {
 	string m_Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
